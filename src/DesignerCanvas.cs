@@ -37,6 +37,11 @@ namespace DiagramDesigner
             }
             set
             {
+                // A layout's tab shows the change; the keyboard editor's canvas marks its layout.
+                if (isKeyboardCanvas && value)
+                    Window1.tabChanged();
+                else
+                    addRemoveChangeNotification(Window1.getWorkTabOf(this), value);
                 _changed = value;
             }
         }
@@ -306,6 +311,13 @@ namespace DiagramDesigner
                     // succeed.
                     LCTObject newLCTObject = createDroppedObject(((Image)dragElement).Source.ToString().Split('/').Last(), e.GetPosition(this));
 
+                    // createDroppedObject returns null when a keyboard drop is refused.
+                    if (newLCTObject == null)
+                    {
+                        e.Handled = true;
+                        return;
+                    }
+
                     if (Window1.isEnforced)
                     {
                         WorkTab wt = null;
@@ -332,14 +344,6 @@ namespace DiagramDesigner
                             MessageBox.Show("An item of type " + newLCTObject.type + " can not be added to an enforced layout");
                             return;
                         }
-                    }
-
-
-                    // createDroppedObject returns null when a keyboard drop is refused.
-                    if (newLCTObject == null)
-                    {
-                        e.Handled = true;
-                        return;
                     }
 
                     // A keyboard zone is only positioned here. It is neither named nor added
@@ -712,7 +716,7 @@ namespace DiagramDesigner
             button.status = ButtonStatus.Released;
             button.renderMode = RenderMode.Image;
             button.buttonType = ButtonType.Function;
-            button.function = ButtonFunction.Enter;
+            button.function = ButtonFunction.BackSpace;
             button.width = 130;
             button.height = 130;
             return button;
@@ -1118,9 +1122,11 @@ namespace DiagramDesigner
             foreach (CanvasItem item in this.SelectedItems)
             {
                 // The background can be selected through selectCanvas but is never moved.
+                // moveCanvasItem moves the whole selection, so it is called once.
                 if (item.lctObject.type != LCTType.Canvas)
                 {
                     item.moveCanvasItem(horizontalDelta, verticalDelta);
+                    break;
                 }
             }
             changed = true;
@@ -1220,11 +1226,13 @@ namespace DiagramDesigner
                     minHoriz = item.horizontalLocation;
                 }
             }
+            // The copies have no canvas yet, so their stored locations are set; adding them
+            // places them there.
             foreach (CanvasItem i in pasted)
             {
                 i.IsSelected = true;
-                i.VLProperty = (i.verticalLocation - minVert).ToString();
-                i.HLProperty = (i.horizontalLocation - minHoriz).ToString();
+                i.verticalLocation = i.verticalLocation - minVert;
+                i.horizontalLocation = i.horizontalLocation - minHoriz;
             }
             // Items are added before they are named. nameExistsInCanvas therefore sees each pasted
             // item and its copied name, so a pasted "button_0" moves on to the lowest free

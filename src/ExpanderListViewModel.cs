@@ -5,9 +5,23 @@ using System.Windows.Controls;
 
 namespace DiagramDesigner
 {
-    public class ExpanderListViewModel
+    public class ExpanderListViewModel : System.ComponentModel.INotifyPropertyChanged
     {
-        public object SelectedExpander { get; set; }
+        private object selectedExpander;
+
+        // The other expanders' bindings hear of a new selection and close.
+        public object SelectedExpander
+        {
+            get { return selectedExpander; }
+            set
+            {
+                selectedExpander = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("SelectedExpander"));
+            }
+        }
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         public ExpanderListViewModel()
         {

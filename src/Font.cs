@@ -239,14 +239,14 @@ namespace DiagramDesigner {
             string res;
 
             // Split the labels into lines and check whether it fits in the rectangle.
-            for (num_lines=0;num_lines <= max_num_lines; num_lines++) {
+            for (num_lines=0;num_lines < max_num_lines; num_lines++) {
                bool go_on = true;
                while (go_on) {
                   res = "";
                   // Words from start to end are joined with single spaces; the space is skipped
-                  // only for the very first word of the text.
+                  // for the first word of the line.
                   for (int i = start; i <= end; i++) {
-                     if (i != 0)
+                     if (i != start)
                         res = res + " " + words[i];
                      else
                         res = res + words[i];
@@ -259,9 +259,8 @@ namespace DiagramDesigner {
                         return true;
                   }
                   else {
-                     // num_lines is advanced here and again by the for loop, so each wrapped line
-                     // uses up two steps of the line budget.
-                     num_lines++;
+                     // The for loop advances num_lines, so each wrapped line uses one step of the
+                     // line budget.
                      go_on = false;
                      // The next line starts at the word that overflowed; a single word wider than
                      // the line keeps overflowing until the budget runs out and false is returned.

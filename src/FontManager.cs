@@ -286,6 +286,15 @@ namespace DiagramDesigner
             }
         }
 
+        /// <summary>
+        /// The file of the font chosen in the list, or null.
+        /// </summary>
+        private void fontsList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            string file_name = this.getFontFileName(this.fontsList.SelectedItem as string);
+            this.SelectedFont = this.fontFilesCollection.FirstOrDefault(font => font.Name == file_name);
+        }
+
         private void btnShowInFolder_Click(object sender, RoutedEventArgs e)
         {
             System.Diagnostics.Process.Start(Window1.sys_fonts_dir);

@@ -86,7 +86,7 @@ namespace DiagramDesigner
 
         /// <summary>
         /// Requires a name and a location; the dynamic fonts path is required only while its text
-        /// box is enabled.
+        /// box can be typed in.
         /// </summary>
         private void Button_Click_1_GenerateToBuild(object sender, RoutedEventArgs e)
         {
@@ -103,7 +103,7 @@ namespace DiagramDesigner
                 return;
             }
 
-            if (TextBox_DynamicFontsPath.IsEnabled)
+            if (!TextBox_DynamicFontsPath.IsReadOnly)
             {
                 if (String.IsNullOrWhiteSpace(this.TextBox_DynamicFontsPath.Text))
                 {

@@ -110,17 +110,14 @@ namespace DiagramDesigner
            }
 
            
-           FileInfo imageFile = new FileInfo(image);
-           long length = imageFile.Length;
+           byte[] content = File.ReadAllBytes(image);
            
-           // Returns the first stored entry whose file length equals this one, so a content
+           // Returns the stored entry whose file holds the same content, so a content
            // duplicate at another path resolves to an existing buffer rather than failing the
            // dictionary lookup below.
            foreach (KeyValuePair<string, string> kvp in this.imageTable)
            {
-               FileInfo exisitingFile = new FileInfo(kvp.Key);
-               long imageFileLength = exisitingFile.Length;
-               if (length == imageFileLength)
+               if (content.SequenceEqual(File.ReadAllBytes(kvp.Key)))
                {
                    return kvp.Value;
                }

@@ -28,9 +28,8 @@ namespace DiagramDesigner
         private void closeWindow(object sender, System.Windows.RoutedEventArgs e)
         {
             this.Close();
-            // Closing here also ends the message loop through Application.Exit, while OK only
-            // closes the chooser.
-            System.Windows.Forms.Application.Exit();
+            // Closing here also ends the program, while OK only closes the chooser.
+            Application.Current.Shutdown();
         }
     }
 }
