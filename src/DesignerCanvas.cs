@@ -241,21 +241,10 @@ namespace DiagramDesigner
             {
                 return;
             }
-            if (item.lctObject.lineBreakFlag == true)
-            {
-                item.lctObject.getCanvasItem().textLabel.TextWrapping = TextWrapping.Wrap;
-            }
-            else
-            {
-                item.lctObject.getCanvasItem().textLabel.TextWrapping = TextWrapping.NoWrap;
-            }
-
-
             item.HLProperty = item.horizontalLocation.ToString();
             item.VLProperty = item.verticalLocation.ToString();
 
-            //force a font change so designer can work with the type
-            item.FontFamily = new FontFamily(new Uri(Window1.sys_fonts_dir + "\\"), Window1.sys_fonts_dir + "\\" + MyPropertyGrid.font_manager.getFontFileName(item.lctObject.font) + "#" + item.lctObject.font);
+            showTextSettings(item);
 
             // Layout is updated before and after positioning so the measured size is available and
             // the new Top/Left take effect at once.
@@ -267,6 +256,24 @@ namespace DiagramDesigner
             // This runs after every single item. Multi-item callers reselect afterwards.
             DeselectAll();
         }
+        /// <summary>
+        /// Shows the item's line break and font, when it is added and when they are edited.
+        /// </summary>
+        public void showTextSettings(CanvasItem item)
+        {
+            if (item.lctObject.lineBreakFlag == true)
+            {
+                item.lctObject.getCanvasItem().textLabel.TextWrapping = TextWrapping.Wrap;
+            }
+            else
+            {
+                item.lctObject.getCanvasItem().textLabel.TextWrapping = TextWrapping.NoWrap;
+            }
+
+            //force a font change so designer can work with the type
+            item.FontFamily = new FontFamily(new Uri(Window1.sys_fonts_dir + "\\"), Window1.sys_fonts_dir + "\\" + MyPropertyGrid.font_manager.getFontFileName(item.lctObject.font) + "#" + item.lctObject.font);
+        }
+
         private void AddItemsToCanvas(CanvasItem item)
         {
             List<CanvasItem> temp = new List<CanvasItem>();

@@ -20,7 +20,15 @@ namespace DiagramDesigner
         public MyPropertyGrid()
         {
             grid = new System.Windows.Forms.PropertyGrid();
-            grid.PropertyValueChanged += (sender, e) => Window1.tabChanged();
+            grid.PropertyValueChanged += (sender, e) =>
+            {
+                // A new font or line break is shown as when the item was added.
+                DesignerCanvas canvas = Window1.getCurrentCanvas();
+                if (canvas != null)
+                    foreach (CanvasItem item in canvas.SelectedItems)
+                        canvas.showTextSettings(item);
+                Window1.tabChanged();
+            };
             Child = grid;
         }
 

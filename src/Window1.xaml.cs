@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Forms.Integration;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Xml.Serialization;
@@ -28,6 +27,7 @@ namespace DiagramDesigner
         public static TreeView trv;
 
         private static MenuItem projectNode;
+        private static XmlSerializer serializer;
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
         private static extern int GetShortPathName(string longPath, StringBuilder shortPath, int bufferSize);
@@ -210,12 +210,15 @@ namespace DiagramDesigner
         /// </summary>
         private static XmlSerializer projectSerializer()
         {
+            if (serializer != null)
+                return serializer;
             XmlAttributeOverrides overrides = new XmlAttributeOverrides();
             overrides.Add(typeof(LCTButton), "status", new XmlAttributes() { XmlAttribute = new XmlAttributeAttribute() });
             overrides.Add(typeof(LCTInput), "state", new XmlAttributes() { XmlAttribute = new XmlAttributeAttribute() });
             overrides.Add(typeof(KeyboardZone), "_selectedKeyboard", new XmlAttributes() { XmlIgnore = true });
             overrides.Add(typeof(KeyboardZone), "selectedKeyboard", new XmlAttributes() { XmlIgnore = true });
-            return new XmlSerializer(typeof(LCTProject), overrides);
+            serializer = new XmlSerializer(typeof(LCTProject), overrides);
+            return serializer;
         }
 
         private void closeProject()
@@ -484,7 +487,7 @@ namespace DiagramDesigner
         private void Window_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             DesignerCanvas canvas = getCurrentCanvas();
-            if (canvas == null || Keyboard.FocusedElement is WindowsFormsHost || Keyboard.FocusedElement is TextBox)
+            if (canvas == null || !layoutTabs.IsKeyboardFocusWithin)
                 return;
             double horizontal = e.Key == Key.Left ? -1 : e.Key == Key.Right ? 1 : 0;
             double vertical = e.Key == Key.Up ? -1 : e.Key == Key.Down ? 1 : 0;
