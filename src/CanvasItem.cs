@@ -354,8 +354,8 @@ namespace DiagramDesigner
         // moves the selected items, keeping them within the canvas bounds
         public void moveCanvasItem(double horizontalDelta, double verticalDelta)
         {
-            // Moves the whole selection by one shared offset, clamped so the group's bounding box
-            // stays on the canvas.
+            // Moves the whole selection but the background by one shared offset, clamped so the
+            // group's bounding box stays on the canvas.
             DesignerCanvas hold = VisualTreeHelper.GetParent(this) as DesignerCanvas;
             double minLeft, minTop, maxWidth, maxHeight;
             minLeft = double.MaxValue;
@@ -363,7 +363,7 @@ namespace DiagramDesigner
             maxWidth = 0;
             maxHeight = 0;
 
-            foreach (CanvasItem item in hold.SelectedItems)
+            foreach (CanvasItem item in hold.SelectedItems.Where(i => i.lctObject.type != LCTType.Canvas))
             {
                 minLeft = Math.Min(Canvas.GetLeft(item), minLeft);
                 minTop = Math.Min(Canvas.GetTop(item), minTop);
@@ -376,7 +376,7 @@ namespace DiagramDesigner
             double deltaH = Math.Min(Math.Max(-minLeft, horizontalDelta), hold.Width - maxWidth);
             double deltaV = Math.Min(Math.Max(-minTop, verticalDelta), hold.Height - maxHeight);
 
-            foreach (CanvasItem item in hold.SelectedItems)
+            foreach (CanvasItem item in hold.SelectedItems.Where(i => i.lctObject.type != LCTType.Canvas))
             {
                 // Each item goes through HLProperty and VLProperty, so their per-item clamping and
                 // alert updates still apply.

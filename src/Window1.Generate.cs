@@ -263,7 +263,7 @@ typedef struct {
 
         private static void writeObjects(StringBuilder source, string array, List<LCTObject> objects, Dictionary<string, Font> fonts, ImagesTable images)
         {
-            source.AppendLine("static const lct_object " + array + "[" + Math.Max(objects.Count, 1) + "] = {");
+            source.AppendLine("const lct_object " + array + "[" + Math.Max(objects.Count, 1) + "] = {");
             foreach (LCTObject item in objects)
             {
                 Font font = fontOf(item, fonts);

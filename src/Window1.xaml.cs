@@ -451,6 +451,7 @@ namespace DiagramDesigner
             DesignerCanvas canvas = getCurrentCanvas();
             if (canvas != null)
                 canvas.cutSelectedItems();
+            MyPropertyGrid.setKeyboardZoneProperties();
         }
 
         private void Copy_Executed(object sender, ExecutedRoutedEventArgs e)
@@ -472,6 +473,8 @@ namespace DiagramDesigner
             DesignerCanvas canvas = getCurrentCanvas();
             if (canvas != null)
                 canvas.deleteSelectedItems();
+            // A removed keyboard zone takes its keyboards with it.
+            MyPropertyGrid.setKeyboardZoneProperties();
         }
 
         private void SelectAll_Executed(object sender, ExecutedRoutedEventArgs e)
