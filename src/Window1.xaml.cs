@@ -432,56 +432,31 @@ namespace DiagramDesigner
             e.Handled = true;
         }
 
-        private void Undo_Executed(object sender, ExecutedRoutedEventArgs e)
+        /// <summary>
+        /// The Edit menu and its keys act on the current canvas.
+        /// </summary>
+        private void Edit_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             DesignerCanvas canvas = getCurrentCanvas();
-            if (canvas != null)
+            if (canvas == null)
+                return;
+            if (e.Command == ApplicationCommands.Undo)
                 canvas.undoRedo.undo();
-        }
-
-        private void Redo_Executed(object sender, ExecutedRoutedEventArgs e)
-        {
-            DesignerCanvas canvas = getCurrentCanvas();
-            if (canvas != null)
+            else if (e.Command == ApplicationCommands.Redo)
                 canvas.undoRedo.redo();
-        }
-
-        private void Cut_Executed(object sender, ExecutedRoutedEventArgs e)
-        {
-            DesignerCanvas canvas = getCurrentCanvas();
-            if (canvas != null)
+            else if (e.Command == ApplicationCommands.Cut)
                 canvas.cutSelectedItems();
-            MyPropertyGrid.setKeyboardZoneProperties();
-        }
-
-        private void Copy_Executed(object sender, ExecutedRoutedEventArgs e)
-        {
-            DesignerCanvas canvas = getCurrentCanvas();
-            if (canvas != null)
+            else if (e.Command == ApplicationCommands.Copy)
                 canvas.copySelectedItems();
-        }
-
-        private void Paste_Executed(object sender, ExecutedRoutedEventArgs e)
-        {
-            DesignerCanvas canvas = getCurrentCanvas();
-            if (canvas != null)
+            else if (e.Command == ApplicationCommands.Paste)
                 canvas.pasteSelectedItems();
-        }
-
-        private void Delete_Executed(object sender, ExecutedRoutedEventArgs e)
-        {
-            DesignerCanvas canvas = getCurrentCanvas();
-            if (canvas != null)
+            else if (e.Command == ApplicationCommands.Delete)
                 canvas.deleteSelectedItems();
-            // A removed keyboard zone takes its keyboards with it.
-            MyPropertyGrid.setKeyboardZoneProperties();
-        }
-
-        private void SelectAll_Executed(object sender, ExecutedRoutedEventArgs e)
-        {
-            DesignerCanvas canvas = getCurrentCanvas();
-            if (canvas != null)
+            else if (e.Command == ApplicationCommands.SelectAll)
                 canvas.SelectAll();
+            // A removed keyboard zone takes its keyboards with it.
+            if (e.Command == ApplicationCommands.Cut || e.Command == ApplicationCommands.Delete)
+                MyPropertyGrid.setKeyboardZoneProperties();
         }
 
         /// <summary>
