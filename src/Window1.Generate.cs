@@ -204,6 +204,7 @@ typedef struct {
             source.AppendLine(" * Version: " + curr_project.major_version + "." + curr_project.minor_version);
             source.AppendLine(" * Target: " + curr_project.Target);
             source.AppendLine(" */");
+            source.AppendLine("#include <stddef.h>");
             source.AppendLine("#include \"gd.h\"");
             source.AppendLine();
             foreach (LCTType type in Enum.GetValues(typeof(LCTType)))
@@ -232,7 +233,7 @@ typedef struct {
                 if (font.type == FontType.Dynamic)
                 {
                     source.AppendLine("#define " + font.const_name + " " + cString(Path.Combine(dynamicFontsPath ?? "", font.dynamic_name)));
-                    source.AppendLine("static const unsigned short " + font.const_name + "_characters[] = { " + string.Join(", ", font.characters) + " };");
+                    source.AppendLine("const unsigned short " + font.const_name + "_characters[] = { " + string.Join(", ", font.characters) + " };");
                 }
                 else
                 {
