@@ -97,14 +97,12 @@ namespace DiagramDesigner
         /// </summary>
         public static DesignerCanvas getCurrentCanvas()
         {
-            if (MyPropertyGrid.tabControl == null)
+            WorkTab tab = getCurrentWorkTab();
+            if (tab == null)
                 return null;
-            object selected = MyPropertyGrid.tabControl.SelectedItem;
-            if (selected is KeyboardEditor)
-                return ((KeyboardEditor)selected).workspace;
-            if (selected is WorkTab)
-                return ((WorkTab)selected).workspace;
-            return null;
+            if (MyPropertyGrid.tabControl.SelectedItem is KeyboardEditor)
+                return ((KeyboardEditor)MyPropertyGrid.tabControl.SelectedItem).workspace;
+            return tab.workspace;
         }
 
         public static void saveBefore(SaveType type, string[] properties = null)
