@@ -211,16 +211,18 @@ typedef struct {
                 source.AppendLine("#define LCT_" + type.ToString().ToUpper() + " " + (int)type);
             source.AppendLine(objectTypes);
 
-            HashSet<string> written = new HashSet<string>();
+            // Each image once, by its buffer, with whether it is transparent.
+            Dictionary<string, bool> transparent = new Dictionary<string, bool>();
             foreach (WorkTab tab in tabs)
                 foreach (LCTObject item in layoutObjects(tab.getLayoutFromWorkTab()))
                     foreach (string image in imagesOf(item))
                     {
                         string buffer = images.getImageBuffer(image);
-                        if (!written.Add(buffer))
+                        if (transparent.ContainsKey(buffer))
                             continue;
+                        transparent[buffer] = LCTImage.isImageTransparent(image);
                         byte[] bytes = LCTObject.getImageBuffer(image);
-                        source.AppendLine("/* " + Path.GetFileName(image) + (LCTImage.isImageTransparent(image) ? ", transparent" : "") + " */");
+                        source.AppendLine("/* " + Path.GetFileName(image) + (transparent[buffer] ? ", transparent" : "") + " */");
                         source.AppendLine("static const unsigned char " + buffer + "[" + bytes.Length + "] = {");
                         for (int i = 0; i < bytes.Length; i += 16)
                             source.AppendLine("    " + string.Join(", ", bytes.Skip(i).Take(16).Select(b => "0x" + b.ToString("x2"))) + ",");
@@ -250,10 +252,10 @@ typedef struct {
                 string layoutName = identifier(layout.Name);
                 List<LCTObject> objects = new List<LCTObject>() { layout.canvas };
                 objects.AddRange(layout.items);
-                writeObjects(source, "layout_" + layoutName + "_objects", objects, fonts, images);
+                writeObjects(source, "layout_" + layoutName + "_objects", objects, fonts, images, transparent);
                 if (layout.isKeyboardZonePresent)
                     foreach (LCTKeyboard keyboard in layout.keyboardZone.keyboards)
-                        writeObjects(source, "layout_" + layoutName + "_keyboard_" + identifier(keyboard.name), keyboard.buttons.Cast<LCTObject>().ToList(), fonts, images);
+                        writeObjects(source, "layout_" + layoutName + "_keyboard_" + identifier(keyboard.name), keyboard.buttons.Cast<LCTObject>().ToList(), fonts, images, transparent);
                 int focused = objects.IndexOf(tab.workspace.getFocusedInput());
                 source.AppendLine("const lct_layout layout_" + layoutName + " = { " + cString(layout.Name) + ", layout_" + layoutName + "_objects, " + objects.Count + ", "
                     + (focused < 0 ? "NULL" : "&layout_" + layoutName + "_objects[" + focused + "]") + " };");
@@ -262,7 +264,7 @@ typedef struct {
             return source.ToString();
         }
 
-        private static void writeObjects(StringBuilder source, string array, List<LCTObject> objects, Dictionary<string, Font> fonts, ImagesTable images)
+        private static void writeObjects(StringBuilder source, string array, List<LCTObject> objects, Dictionary<string, Font> fonts, ImagesTable images, Dictionary<string, bool> transparent)
         {
             source.AppendLine("const lct_object " + array + "[" + Math.Max(objects.Count, 1) + "] = {");
             foreach (LCTObject item in objects)
@@ -274,13 +276,13 @@ typedef struct {
                 LCTInput input = item as LCTInput;
                 source.AppendLine("    { " + cString(item.name) + ", LCT_" + item.type.ToString().ToUpper() + ", "
                     + (int)item.horizontalLocation + ", " + (int)item.verticalLocation + ", " + (int)item.width + ", " + (int)item.height + ",");
-                source.AppendLine("      " + look(item.renderMode == RenderMode.Image ? item.image : null, item.bgColor, item.textColor, item.frameColor, item.frameWidth, images) + ",");
+                source.AppendLine("      " + look(item.renderMode == RenderMode.Image ? item.image : null, item.bgColor, item.textColor, item.frameColor, item.frameWidth, images, transparent) + ",");
                 source.AppendLine("      " + cString(item.text) + ", " + (int)item.textSize + ", " + textWidth + ", " + (item.lineBreakFlag ? 1 : 0) + ", "
                     + fontValue + ", " + (font != null && font.type == FontType.Dynamic ? 1 : 0) + ",");
                 if (button != null)
                 {
                     string[] states = new[] { button.released, button.pressed, button.disabled }
-                        .Select(state => look(button.renderMode == RenderMode.Image ? state.image : null, state.bgColor, state.textColor, state.frameColor, state.frameWidth, images)).ToArray();
+                        .Select(state => look(button.renderMode == RenderMode.Image ? state.image : null, state.bgColor, state.textColor, state.frameColor, state.frameWidth, images, transparent)).ToArray();
                     source.AppendLine("      " + (int)button.buttonType + ", " + (int)button.function + ", " + (int)button.data + ", { " + string.Join(", ", states) + " },");
                 }
                 else
@@ -292,10 +294,10 @@ typedef struct {
             source.AppendLine("};");
         }
 
-        private static string look(string image, string bgColor, string textColor, string frameColor, double frameWidth, ImagesTable images)
+        private static string look(string image, string bgColor, string textColor, string frameColor, double frameWidth, ImagesTable images, Dictionary<string, bool> transparent)
         {
             string buffer = image == null ? null : images.getImageBuffer(image);
-            return "{ " + (buffer == null ? "NULL, 0, 0" : buffer + ", sizeof(" + buffer + "), " + (LCTImage.isImageTransparent(image) ? 1 : 0)) + ", "
+            return "{ " + (buffer == null ? "NULL, 0, 0" : buffer + ", sizeof(" + buffer + "), " + (transparent[buffer] ? 1 : 0)) + ", "
                 + color(bgColor) + ", " + color(textColor) + ", " + color(frameColor) + ", " + (int)frameWidth + " }";
         }
 
