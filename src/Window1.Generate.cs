@@ -148,7 +148,9 @@ typedef struct {
                 if (font == null || (item.type != LCTType.Input && string.IsNullOrEmpty(item.text)))
                     continue;
                 font.addCharactersToFont(item.text.Select(c => (int)c).ToList());
-                if (!font.generate_character_sizes() || font.character_sizes.Count == 0)
+                // The table is read once a font; an empty table is a missing one.
+                font.generate_character_sizes();
+                if (font.character_sizes.Count == 0)
                 {
                     missingTables.Add("gdfont" + font.name.ToLower() + font.size + "prop_sizes.txt");
                     continue;
