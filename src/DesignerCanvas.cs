@@ -378,6 +378,15 @@ namespace DiagramDesigner
                     {
                         ((KeyboardEditor)MyPropertyGrid.tabControl.SelectedItem).workTab.workspace.getKeyboardZone().selectedKeyboard.buttons.Add((LCTButton)newLCTObject);
                     }
+                    // A keyboard is not added itself: its keys are laid out from the drop point.
+                    else if (newLCTObject.type == LCTType.Keyboard)
+                    {
+                        createKeyboard(newLCTObject);
+                        MyPropertyGrid.setPropertGridToSelected();
+                        e.Handled = true;
+                        changed = true;
+                        return;
+                    }
 
                     #region showRenderedImages
 
@@ -389,7 +398,9 @@ namespace DiagramDesigner
                     // as it was. The fixed file name is overwritten on every drop.
                     renderTargetBitmap.Render(this);
 
-                    var croppedBitmap = new CroppedBitmap(renderTargetBitmap, new Int32Rect(50, 50, 250, 250));
+                    // The region is kept inside a canvas smaller than 300x300, such as a small keyboard zone's.
+                    int cropWidth = Math.Min(250, renderTargetBitmap.PixelWidth), cropHeight = Math.Min(250, renderTargetBitmap.PixelHeight);
+                    var croppedBitmap = new CroppedBitmap(renderTargetBitmap, new Int32Rect(Math.Min(50, renderTargetBitmap.PixelWidth - cropWidth), Math.Min(50, renderTargetBitmap.PixelHeight - cropHeight), cropWidth, cropHeight));
 
                     var pngImage = new PngBitmapEncoder();
                     pngImage.Frames.Add(BitmapFrame.Create(croppedBitmap));

@@ -111,6 +111,7 @@ namespace DiagramDesigner
                     return;
 
                 this.selectedKeyboard.isSelected = false;
+                this._selectedKeyboard = null;
 
             }
 

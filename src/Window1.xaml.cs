@@ -281,6 +281,8 @@ namespace DiagramDesigner
             curr_project.layouts.Add(layout);
             layout.addToProjectExplorer(trv, projectNode);
             WorkTab tab = new WorkTab(name);
+            // The layout holds its tab's canvas and keyboard zone from the start, as an opened one does.
+            copyTabToLayout(tab);
             layoutTabs.Items.Add(tab);
             layoutTabs.SelectedItem = tab;
         }
@@ -495,17 +497,25 @@ namespace DiagramDesigner
             if (zone.keyboards.Count > 0)
                 keyboardsComboBox.SelectedIndex = 0;
             else
+            {
                 zone.getZone().Children.Clear();
+                // The editor needs a selected keyboard: a double click on the zone opens it again with a new one.
+                closeKeyboardEditor(tab.keyboardEditor);
+            }
             tabChanged();
         }
 
-        /// <summary>
-        /// Closes the selected keyboard editor: its keyboard is saved and the zone goes back to the layout.
-        /// </summary>
         private void CloseKeyboardEditor_Click(object sender, RoutedEventArgs e)
         {
-            KeyboardEditor editor = layoutTabs.SelectedItem as KeyboardEditor;
-            if (editor == null)
+            closeKeyboardEditor(layoutTabs.SelectedItem as KeyboardEditor);
+        }
+
+        /// <summary>
+        /// Closes an open keyboard editor: its keyboard is saved and the zone goes back to the layout.
+        /// </summary>
+        private void closeKeyboardEditor(KeyboardEditor editor)
+        {
+            if (editor == null || !layoutTabs.Items.Contains(editor))
                 return;
             KeyboardZone zone = editor.workTab.workspace.keyboardZone;
             zone.saveSelectedKeyboard();
