@@ -236,8 +236,8 @@ typedef struct {
             {
                 if (font.type == FontType.Dynamic)
                 {
-                    source.AppendLine("#define " + font.const_name + " " + cString(Path.Combine(dynamicFontsPath ?? "", font.dynamic_name)));
-                    source.AppendLine("const unsigned short " + font.const_name + "_characters[] = { " + string.Join(", ", font.characters) + " };");
+                    source.AppendLine("#define " + fontName(font) + " " + cString(Path.Combine(dynamicFontsPath ?? "", font.dynamic_name)));
+                    source.AppendLine("const unsigned short " + fontName(font) + "_characters[] = { " + string.Join(", ", font.characters) + " };");
                 }
                 else
                 {
@@ -266,13 +266,21 @@ typedef struct {
             return source.ToString();
         }
 
+        /// <summary>
+        /// A font's name in the C file: a dynamic font's is marked, so a font used both ways has two.
+        /// </summary>
+        private static string fontName(Font font)
+        {
+            return font.const_name + (font.type == FontType.Dynamic ? "_DYNAMIC" : "");
+        }
+
         private static void writeObjects(StringBuilder source, string array, List<LCTObject> objects, Dictionary<string, Font> fonts, ImagesTable images, Dictionary<string, bool> transparent)
         {
             source.AppendLine("const lct_object " + array + "[" + Math.Max(objects.Count, 1) + "] = {");
             foreach (LCTObject item in objects)
             {
                 Font font = fontOf(item, fonts);
-                string fontValue = font == null ? "NULL" : font.const_name;
+                string fontValue = font == null ? "NULL" : fontName(font);
                 int textWidth = font == null ? 0 : font.Get_label_text_length_for_rectangle(null, item, item.text, (int)item.width, (int)item.height, (int)item.frameWidth, item.lineBreakFlag);
                 LCTButton button = item as LCTButton;
                 LCTInput input = item as LCTInput;
