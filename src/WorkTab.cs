@@ -38,15 +38,15 @@ namespace DiagramDesigner
             }
 
             workspace.keyboardZone.setZone(new LCTWorkSpace());
-            workspace.keyboardZone.setZone();
             keyboardEditor = new KeyboardEditor(this);
 
             if (layout != null)
             {
                 KeyboardZone zone = workspace.keyboardZone;
                 zone.selectedKeyboard = zone.keyboards.FirstOrDefault(k => k.isSelected) ?? zone.keyboards.FirstOrDefault();
-                zone.setZone();
             }
+            // Shown in the zone once its selected keyboard's buttons are on the zone's canvas.
+            workspace.keyboardZone.setZone();
         }
 
         /// <summary>
