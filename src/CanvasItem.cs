@@ -444,8 +444,8 @@ namespace DiagramDesigner
             // yet.
             verticalLocation = 0;
             horizontalLocation = 0;
-            // The alert icon path depends on the process's current directory.
-            error.Source = new BitmapImage(new Uri(System.IO.Directory.GetCurrentDirectory() + "\\Images\\alert.png"));
+            // The alert icon is read from the program's folder, wherever the working directory is.
+            error.Source = new BitmapImage(new Uri(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\alert.png")));
             error.VerticalAlignment = VerticalAlignment.Top;
             error.HorizontalAlignment = HorizontalAlignment.Right;
             error.Stretch = Stretch.None;
@@ -525,7 +525,8 @@ namespace DiagramDesigner
             }
             // Clears the selection and marks the event handled so the double-click goes no
             // further.
-            designer.DeselectAll();
+            if (designer != null)
+                designer.DeselectAll();
             e.Handled = true;
         }
 

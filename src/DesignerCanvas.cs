@@ -405,7 +405,7 @@ namespace DiagramDesigner
                     var pngImage = new PngBitmapEncoder();
                     pngImage.Frames.Add(BitmapFrame.Create(croppedBitmap));
 
-                    using (Stream fileStream = File.OpenWrite(Window1.appdata_dir + "\\1.png"))
+                    using (Stream fileStream = File.Create(Window1.appdata_dir + "\\1.png"))
                     {
                         pngImage.Save(fileStream);
                     }
@@ -433,7 +433,8 @@ namespace DiagramDesigner
         public static RenderTargetBitmap GetImage(DesignerCanvas view)
         {
             Size size = new Size(view.ActualWidth, view.ActualHeight);
-            if (size.IsEmpty)
+            // A canvas not laid out yet is 0 by 0, which IsEmpty does not catch.
+            if (size.IsEmpty || (Int32)size.Width == 0 || (Int32)size.Height == 0)
                 return null;
 
             RenderTargetBitmap result = new RenderTargetBitmap(

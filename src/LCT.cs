@@ -196,7 +196,7 @@ namespace DiagramDesigner
 
             else
             {
-                canvasItem.bgImage.Source = new BitmapImage(new Uri(Directory.GetCurrentDirectory() + "\\Images\\empty_image_icon.png"));
+                canvasItem.bgImage.Source = new BitmapImage(new Uri(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\empty_image_icon.png")));
                 canvasItem.bgImage.Stretch = Stretch.None;
             }
         }
@@ -226,6 +226,9 @@ namespace DiagramDesigner
                         break;
                     case RenderMode.Color:
                         canvasItem.bgLabel.Background = _bgColor;
+                        // The picture would cover the colour; images and canvases show theirs in every mode.
+                        if (this.type != LCTType.Image && this.type != LCTType.Canvas)
+                            canvasItem.bgImage.Source = null;
                         break;
                     default:
                         // Throws before _renderMode is stored, so a failed set leaves the old mode
@@ -353,7 +356,7 @@ namespace DiagramDesigner
         private Brush _bgColor = Brushes.Transparent;
         protected string emptyImageIcon = "empty_image_icon.png";
         protected string default_canvas_img = "default_canvas_bg.png";
-        private string _image = Directory.GetCurrentDirectory() + "\\Images\\empty_image_icon.png";
+        private string _image = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\empty_image_icon.png");
         private string _hiddenChar = "·";
         private bool _showFlag = true;
 
@@ -441,6 +444,7 @@ namespace DiagramDesigner
             target.textVertical = source.textVertical;
             target.text = source.text;
             target.visibility = source.visibility;
+            target.hiddenChar = source.hiddenChar;
             target.lineBreakFlag = source.lineBreakFlag;
             target.frameWidth = source.frameWidth;
             target.frameColor = source.frameColor;
@@ -470,15 +474,14 @@ namespace DiagramDesigner
         }
 
         /// <summary>
-        /// Throws unless the label background is an ImageBrush over a BitmapSource; imageName is
-        /// not used.
+        /// The picture the item shows (bgImage); throws while it shows none. imageName is not used.
         /// </summary>
         public byte[] getBGImageBuffer(string imageName)
         {
             byte[] buffer;
             JpegBitmapEncoder encoder = new JpegBitmapEncoder();
             // Re-encodes as JPEG, so transparency is lost.
-            encoder.Frames.Add(BitmapFrame.Create((BitmapSource)((ImageBrush)(this.canvasItem.bgLabel.Background)).ImageSource));
+            encoder.Frames.Add(BitmapFrame.Create((BitmapSource)this.canvasItem.bgImage.Source));
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 encoder.Save(memoryStream);

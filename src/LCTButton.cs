@@ -89,16 +89,20 @@ namespace DiagramDesigner {
 
         /// <summary>
         /// The live attributes are written back first so edits made in the current state persist
-        /// across switches.
+        /// across switches. Colours and frame are saved, like loaded, only in color mode: in another
+        /// mode the live ones are not this state's.
         /// </summary>
         public void changeButtonStatus(ButtonStatus buttonState) {
             //save current attributes before switch
-            states[this._status].textColor = this.textColor;
-            states[this._status].bgColor = this.bgColor;
-            states[this._status].frameColor = this.frameColor;
+            if (this.renderMode == RenderMode.Color)
+            {
+                states[this._status].textColor = this.textColor;
+                states[this._status].bgColor = this.bgColor;
+                states[this._status].frameColor = this.frameColor;
 
-            //save frameWidth 
-            states[this._status].frameWidth = this.frameWidth;
+                //save frameWidth 
+                states[this._status].frameWidth = this.frameWidth;
+            }
 
             //save image
             states[this._status].image = this.image;
@@ -157,6 +161,7 @@ namespace DiagramDesigner {
             target.pressed = this.pressed.Clone();
             target.disabled = this.disabled.Clone();
             target.renderMode = this.renderMode;
+            target.onlyData = this.onlyData;
             target.buttonType = this.buttonType;
             target.function = this.function;
             target.data = this.data;

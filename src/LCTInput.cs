@@ -74,13 +74,16 @@ namespace DiagramDesigner
 
         /// <summary>
         /// The old state is saved before switching, so edits made while in a state are kept for
-        /// that state. The frame is restored only in color mode.
+        /// that state. The frame is saved and restored only in color mode.
         /// </summary>
         public void changeInputState(InputState inputState)
         {
             states[state].image = image;
-            states[state].frameColor = frameColor;
-            states[state].frameWidth = frameWidth;
+            if (renderMode == RenderMode.Color)
+            {
+                states[state].frameColor = frameColor;
+                states[state].frameWidth = frameWidth;
+            }
             InputStateData new_state_data = states[inputState];
             image = new_state_data.image;
             if (renderMode == RenderMode.Color)
@@ -168,7 +171,8 @@ namespace DiagramDesigner
 
         /// <summary>
         /// State is switched before normal and focused are replaced, so that switch saves the look
-        /// into the source's state data. The copies below then overwrite it.
+        /// into the target's state data. The copies below then overwrite it, and the target takes
+        /// the source's look, which initializeLCTInput and the switch replaced.
         /// </summary>
         protected LCTInput CopyTo(LCTInput target)
         {
@@ -178,6 +182,9 @@ namespace DiagramDesigner
             target.normal = this.normal.Clone();
             target.renderMode = this.renderMode;
             target.underlined = this.underlined;
+            target.image = this.image;
+            target.frameWidth = this.frameWidth;
+            target.frameColor = this.frameColor;
 
             return target;
         }

@@ -17,16 +17,16 @@ namespace DiagramDesigner
         public string Title { get; set; }
 
         /// <summary>
-        /// Icons load from the Images folder under the current working directory, so they break if
-        /// the working directory changes.
+        /// Icons load from the Images folder in the program's folder, wherever the working directory
+        /// is.
         /// </summary>
         public string IconUri
         {
             get
             {
                 if (isProject)
-                    return Directory.GetCurrentDirectory() + "\\Images\\project.png";
-                return Directory.GetCurrentDirectory() + "\\Images\\layout.png";
+                    return Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Images\\project.png");
+                return Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Images\\layout.png");
             }
         }
 

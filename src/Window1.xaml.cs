@@ -255,7 +255,7 @@ namespace DiagramDesigner
                 return;
             closeProject();
             string folder = Path.Combine(dialog.Path, dialog.name);
-            copyFolder(Directory.GetCurrentDirectory() + "\\Images", folder + "\\Images");
+            copyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images"), folder + "\\Images");
             Directory.CreateDirectory(folder + "\\Fonts");
             curr_project = new LCTProject(dialog.name, dialog.Path);
             setProjectPaths(folder);
