@@ -77,8 +77,11 @@ namespace DiagramDesigner {
          int missing_chars = 0;
          foreach (var typeface in typefaces) {
             System.Windows.Media.GlyphTypeface glyph;
-            typeface.TryGetGlyphTypeface(out glyph);
-            // TryGetGlyphTypeface may leave glyph null, in which case reading the map throws.
+            // A typeface whose glyphs can't be read has none of the characters.
+            if (!typeface.TryGetGlyphTypeface(out glyph)) {
+               missing_chars += characterSet.Count;
+               continue;
+            }
             System.Collections.Generic.IDictionary<int, ushort> charMap = glyph.CharacterToGlyphMap;
             foreach (int charindex in characterSet) {
                if (!charMap.ContainsKey(charindex))
@@ -103,10 +106,9 @@ namespace DiagramDesigner {
       /// </summary>
       /// <returns></returns>
       public bool generate_character_sizes() {
-         // The flag is set before the file is opened, so a failed open is not retried and later
-         // calls return true with an empty table.
+         // The flag is set once the file is open, so a missing file is looked for again on the
+         // next call.
          if (this.hasCharacterTable) return true;
-         this.hasCharacterTable = true;
 
          int num_char = 0;
          
@@ -116,13 +118,16 @@ namespace DiagramDesigner {
          } catch (Exception) {
             return false;
          }
+         this.hasCharacterTable = true;
 
          string line;
+         // The reader is released even when a line below throws.
+         using (file)
          while ((line = file.ReadLine()) != null) {
             CharacterSize cs = new CharacterSize();
 
             // Each line must read "code,width,height" in decimal; a short or non-numeric line
-            // throws and leaves the reader open.
+            // throws.
             string[] splits = line.Split(',');
             int character = Convert.ToInt32(splits[0]);
             cs.width = Convert.ToInt32(splits[1]);
@@ -215,8 +220,10 @@ namespace DiagramDesigner {
          }
          else {
             try {
-               // Any failure to measure, including no loaded sizes, counts as not fitting.
+               // Any failure to measure, including no loaded sizes or a character missing from
+               // them, counts as not fitting.
                char_height = get_string_height(text);
+               get_string_width(text);
             } catch (Exception) {
                return false;
             }

@@ -56,8 +56,10 @@ namespace DiagramDesigner
                     }
 
                     // Clearing and recounting together keeps font_count equal to the number of
-                    // files that loaded without throwing.
+                    // files that loaded without throwing; the families are loaded anew as well.
                     this._fontFilesCollection.Clear();
+                    this.private_font_collection.Dispose();
+                    this.private_font_collection = new PrivateFontCollection();
 
                     this.font_count = 0;
 
@@ -71,9 +73,9 @@ namespace DiagramDesigner
                             temp_collection.AddFontFile(fileDataRow.FullName);
 
                             FontFamily x = new FontFamily(new Uri(Directory.GetCurrentDirectory() + @"\otf_fonts\"), (fileDataRow.FullName + "#" + FontManager.getFontName(temp_collection.Families[0])));
-                            // private_font_collection is never cleared, so each rebuild appends
-                            // again; fontNamesCollection relies on its family order lining up with
-                            // this file order.
+                            temp_collection.Dispose();
+                            // fontNamesCollection relies on private_font_collection's family order
+                            // lining up with this file order.
                             this.private_font_collection.AddFontFile(fileDataRow.FullName);
                             AddFontResource(fileDataRow.FullName);
 
@@ -148,20 +150,21 @@ namespace DiagramDesigner
 
             foreach (FileInfo fileDataRow in this.fontFilesCollection)
             {
-                PrivateFontCollection pfc = new PrivateFontCollection();
-
-                try
+                using (PrivateFontCollection pfc = new PrivateFontCollection())
                 {
-                    pfc.AddFontFile(Window1.sys_fonts_dir + @"\" + fileDataRow.Name);
-                }
-                catch (FileNotFoundException)
-                {
-                    continue;
-                }
-                // Spaces and underscores are treated as equal, e.g. "My Font" matches "My_Font".
-                if (FontManager.getFontName(pfc.Families[0]).Replace(' ', '_') == font_name.Replace(' ', '_'))
-                {
-                    return fileDataRow.Name;
+                    try
+                    {
+                        pfc.AddFontFile(Window1.sys_fonts_dir + @"\" + fileDataRow.Name);
+                    }
+                    catch (FileNotFoundException)
+                    {
+                        continue;
+                    }
+                    // Spaces and underscores are treated as equal, e.g. "My Font" matches "My_Font".
+                    if (FontManager.getFontName(pfc.Families[0]).Replace(' ', '_') == font_name.Replace(' ', '_'))
+                    {
+                        return fileDataRow.Name;
+                    }
                 }
             }
 
@@ -179,9 +182,17 @@ namespace DiagramDesigner
             {
                 // Duplicate detection is by family name, not file contents; two different files
                 // with the same name count as the same font.
-                if (this.font_exists(fileDialog.FileName))
+                try
                 {
-                    System.Windows.MessageBox.Show("This font already exists");
+                    if (this.font_exists(fileDialog.FileName))
+                    {
+                        System.Windows.MessageBox.Show("This font already exists");
+                        return;
+                    }
+                }
+                catch (Exception)
+                {
+                    System.Windows.MessageBox.Show("Illegal font file, it can not be loaded as a font");
                     return;
                 }
 
@@ -250,14 +261,15 @@ namespace DiagramDesigner
 
             foreach (FileInfo fileDataRow in this.fontFilesCollection)
             {
-                PrivateFontCollection old_font = new PrivateFontCollection();
-                old_font.AddFontFile(fileDataRow.FullName);
-
-                if (FontManager.getFontName(new_font.Families[0]) == FontManager.getFontName(old_font.Families[0]))
+                using (PrivateFontCollection old_font = new PrivateFontCollection())
                 {
-                    return true;
+                    old_font.AddFontFile(fileDataRow.FullName);
+
+                    if (FontManager.getFontName(new_font.Families[0]) == FontManager.getFontName(old_font.Families[0]))
+                    {
+                        return true;
+                    }
                 }
-                
             }
             return false;
         }
@@ -281,6 +293,11 @@ namespace DiagramDesigner
                 catch (UnauthorizedAccessException)
                 {
                     System.Windows.MessageBox.Show("No permissions to delete file, please try to delete manually");
+                }
+                catch (IOException)
+                {
+                    // A font loaded into the font collections and registered with GDI keeps its file open.
+                    System.Windows.MessageBox.Show("The font file is in use, please try to delete manually");
                 }
                 
             }
