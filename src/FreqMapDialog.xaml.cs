@@ -105,8 +105,8 @@ namespace DiagramDesigner {
         /// handled and dropped.
         /// </summary>
         protected override void OnPreviewTextInput(TextCompositionEventArgs e) {
-            // Convert.ToChar needs e.Text to be exactly one character.
-            if (Char.IsNumber(Convert.ToChar(e.Text)))
+            // e.Text may hold several characters, as from an input method; each must be a digit.
+            if (e.Text.All(Char.IsNumber))
                 e.Handled = false;
             else
                 e.Handled = true;
