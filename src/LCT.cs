@@ -423,8 +423,8 @@ namespace DiagramDesigner
         }
 
         /// <summary>
-        /// Order matters: renderMode is copied before image, so an image-mode target shows the
-        /// image as soon as it is set.
+        /// Order matters: type and renderMode are copied before image, so an image-mode target shows
+        /// the image as soon as it is set, and a color-mode one does not.
         /// </summary>
         protected LCTObject CopyFromTo(LCTObject source, LCTObject target)
         {
@@ -432,6 +432,7 @@ namespace DiagramDesigner
             // Naming goes through the uniqueness check; if the name is taken, the target keeps its
             // default.
             target.name = (String) source.name.Clone();
+            target.type = source.type;
             target.renderMode = source.renderMode;
             target.bgColor = source.bgColor;
             target.image = source.image;
@@ -449,8 +450,6 @@ namespace DiagramDesigner
             target.frameWidth = source.frameWidth;
             target.frameColor = source.frameColor;
             target.showFlag = source.showFlag;
-
-            target.type = source.type;
 
             target.height = source.height;
             target.width = source.width;
