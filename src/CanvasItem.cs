@@ -445,7 +445,7 @@ namespace DiagramDesigner
             verticalLocation = 0;
             horizontalLocation = 0;
             // The alert icon is read from the program's folder, wherever the working directory is.
-            error.Source = new BitmapImage(new Uri(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\alert.png")));
+            error.Source = new BitmapImage(new Uri(Window1.sys_images_dir + "\\alert.png"));
             error.VerticalAlignment = VerticalAlignment.Top;
             error.HorizontalAlignment = HorizontalAlignment.Right;
             error.Stretch = Stretch.None;

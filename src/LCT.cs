@@ -196,7 +196,7 @@ namespace DiagramDesigner
 
             else
             {
-                canvasItem.bgImage.Source = new BitmapImage(new Uri(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\empty_image_icon.png")));
+                canvasItem.bgImage.Source = new BitmapImage(new Uri(Window1.sys_images_dir + "\\empty_image_icon.png"));
                 canvasItem.bgImage.Stretch = Stretch.None;
             }
         }
@@ -356,7 +356,7 @@ namespace DiagramDesigner
         private Brush _bgColor = Brushes.Transparent;
         protected string emptyImageIcon = "empty_image_icon.png";
         protected string default_canvas_img = "default_canvas_bg.png";
-        private string _image = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\empty_image_icon.png");
+        private string _image = Window1.sys_images_dir + "\\empty_image_icon.png";
         private string _hiddenChar = "·";
         private bool _showFlag = true;
 

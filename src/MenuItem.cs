@@ -25,8 +25,8 @@ namespace DiagramDesigner
             get
             {
                 if (isProject)
-                    return Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Images\\project.png");
-                return Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Images\\layout.png");
+                    return Window1.sys_images_dir + "\\project.png";
+                return Window1.sys_images_dir + "\\layout.png";
             }
         }
 

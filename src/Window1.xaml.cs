@@ -20,6 +20,7 @@ namespace DiagramDesigner
         public static LCTProject curr_project;
         public static string curr_project_images_path;
         public static string curr_project_fonts_path;
+        public static string sys_images_dir;
         public static string sys_fonts_dir;
         public static string gd_sizes_dir;
         public static string frequency_maps_dir;
@@ -50,11 +51,13 @@ namespace DiagramDesigner
 
         /// <summary>
         /// The program's folders, under the working directory (the program's folder) and %APPDATA%;
-        /// those that are missing are created.
+        /// those that are missing are created. The shipped Images folder is read from here even after a
+        /// file dialog moves the working directory.
         /// </summary>
         public static void setAppFolders()
         {
             string current = Directory.GetCurrentDirectory();
+            sys_images_dir = current + "\\Images";
             sys_fonts_dir = current + "\\otf_fonts";
             gd_sizes_dir = current + "\\gd_sizes";
             frequency_maps_dir = current + "\\freq_maps";
@@ -255,7 +258,7 @@ namespace DiagramDesigner
                 return;
             closeProject();
             string folder = Path.Combine(dialog.Path, dialog.name);
-            copyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images"), folder + "\\Images");
+            copyFolder(sys_images_dir, folder + "\\Images");
             Directory.CreateDirectory(folder + "\\Fonts");
             curr_project = new LCTProject(dialog.name, dialog.Path);
             setProjectPaths(folder);
