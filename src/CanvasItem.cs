@@ -357,24 +357,23 @@ namespace DiagramDesigner
             // Moves the whole selection but the background by one shared offset, clamped so the
             // group's bounding box stays on the canvas.
             DesignerCanvas hold = VisualTreeHelper.GetParent(this) as DesignerCanvas;
-            double minLeft, minTop, maxWidth, maxHeight;
+            double minLeft, minTop, maxRight, maxBottom;
             minLeft = double.MaxValue;
             minTop = double.MaxValue;
-            maxWidth = 0;
-            maxHeight = 0;
+            maxRight = 0;
+            maxBottom = 0;
 
             foreach (CanvasItem item in hold.SelectedItems.Where(i => i.lctObject.type != LCTType.Canvas))
             {
                 minLeft = Math.Min(Canvas.GetLeft(item), minLeft);
                 minTop = Math.Min(Canvas.GetTop(item), minTop);
-                maxWidth = Math.Max(Canvas.GetLeft(item) + item.width, maxWidth);
-                maxHeight = Math.Max(Canvas.GetTop(item) + item.height, maxHeight);
+                maxRight = Math.Max(Canvas.GetLeft(item) + item.width, maxRight);
+                maxBottom = Math.Max(Canvas.GetTop(item) + item.height, maxBottom);
             }
 
             // With a leftmost edge at 10 and a requested offset of -30, the offset becomes -10.
-            // maxWidth and maxHeight hold the right and bottom edges, not sizes.
-            double deltaH = Math.Min(Math.Max(-minLeft, horizontalDelta), hold.Width - maxWidth);
-            double deltaV = Math.Min(Math.Max(-minTop, verticalDelta), hold.Height - maxHeight);
+            double deltaH = Math.Min(Math.Max(-minLeft, horizontalDelta), hold.Width - maxRight);
+            double deltaV = Math.Min(Math.Max(-minTop, verticalDelta), hold.Height - maxBottom);
 
             foreach (CanvasItem item in hold.SelectedItems.Where(i => i.lctObject.type != LCTType.Canvas))
             {

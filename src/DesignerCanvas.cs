@@ -1074,14 +1074,14 @@ namespace DiagramDesigner
             // rather than removed; otherwise it would stay first and the loop would never end.
             while (this.SelectedItems.Count() != 0)
             {
-                    CanvasItem foo = this.SelectedItems.First();
-                if (foo.lctObject.type == LCTType.Canvas)
+                CanvasItem selectedItem = this.SelectedItems.First();
+                if (selectedItem.lctObject.type == LCTType.Canvas)
                 {
-                    foo.IsSelected = false;
+                    selectedItem.IsSelected = false;
                 }
                 else
                 {
-                    if (foo.lctObject.type == LCTType.keyboardZone)
+                    if (selectedItem.lctObject.type == LCTType.keyboardZone)
                     {
                         //popup Yes/No
                         if (MessageBox.Show("Are you sure you want to permanently remove all the keyboards in the layout?", "Remove Keyboard Zone", MessageBoxButton.YesNo) == MessageBoxResult.No)
@@ -1090,21 +1090,21 @@ namespace DiagramDesigner
                             // stay removed, and later ones stay selected.
                             return;
                         }
-                        WorkTab toDo = (WorkTab)MyPropertyGrid.tabControl.SelectedItem;
+                        WorkTab workTab = (WorkTab)MyPropertyGrid.tabControl.SelectedItem;
                         //empty the ditionary
-                        toDo.workspace.isKeyboardZonePresent = false;
-                        toDo.workspace.keyboardZone.keyboards.Clear();
-                        toDo.getLayoutFromWorkTab().keyboardZone.keyboards.Clear();
-                        toDo.getLayoutFromWorkTab().keyboardZone._selectedKeyboard = null;
+                        workTab.workspace.isKeyboardZonePresent = false;
+                        workTab.workspace.keyboardZone.keyboards.Clear();
+                        workTab.getLayoutFromWorkTab().keyboardZone.keyboards.Clear();
+                        workTab.getLayoutFromWorkTab().keyboardZone._selectedKeyboard = null;
 
                     }
-                    if (foo.lctObject.type == LCTType.Button && MyPropertyGrid.tabControl.SelectedItem is KeyboardEditor)
+                    if (selectedItem.lctObject.type == LCTType.Button && MyPropertyGrid.tabControl.SelectedItem is KeyboardEditor)
                     {
-                        ((KeyboardEditor)MyPropertyGrid.tabControl.SelectedItem).workTab.workspace.getKeyboardZone().selectedKeyboard.buttons.Remove((LCTButton)foo.lctObject);
+                        ((KeyboardEditor)MyPropertyGrid.tabControl.SelectedItem).workTab.workspace.getKeyboardZone().selectedKeyboard.buttons.Remove((LCTButton)selectedItem.lctObject);
                     }
                     // Only removed items are dropped from names.
-                    names.Remove(foo.lctObject.name);
-                    this.Children.Remove(foo);
+                    names.Remove(selectedItem.lctObject.name);
+                    this.Children.Remove(selectedItem);
                 }
             }
             // updateAlerts is called once, on the first remaining item. It is skipped when only
@@ -1233,9 +1233,9 @@ namespace DiagramDesigner
                 {
                     ((KeyboardEditor)MyPropertyGrid.tabControl.SelectedItem).workTab.workspace.getKeyboardZone().selectedKeyboard.buttons.Add((LCTButton)newLCTObject);
                 }
-                CanvasItem test = newLCTObject.getCanvasItem();
-                copiedItems.Add(test);
-                pasted.Add(test);
+                CanvasItem copiedItem = newLCTObject.getCanvasItem();
+                copiedItems.Add(copiedItem);
+                pasted.Add(copiedItem);
                 if (item.verticalLocation < minVert)
                 {
                     minVert = item.verticalLocation;

@@ -389,11 +389,11 @@ namespace DiagramDesigner
                 }
             }
             // loop through all the items in keyboard zone
-            foreach (LCTKeyboard keyboards in layout.keyboardZone.keyboards)
+            foreach (LCTKeyboard keyboard in layout.keyboardZone.keyboards)
             {
                 // Every entry in a keyboard's buttons is treated as an LCTButton and is counted
                 // without checking its type.
-                foreach (LCTButton item in keyboards.buttons)
+                foreach (LCTButton item in keyboard.buttons)
                 {
                     if ((item.buttonType == ButtonType.Function) && (item.function == function))
                     {
@@ -434,9 +434,9 @@ namespace DiagramDesigner
                 }
             }
             // loop through all the items in keyboard zone
-            foreach (LCTKeyboard keyboards in layout.keyboardZone.keyboards)
+            foreach (LCTKeyboard keyboard in layout.keyboardZone.keyboards)
             {
-                foreach (LCTButton item in keyboards.buttons)
+                foreach (LCTButton item in keyboard.buttons)
                 {
                     if ((item.type == LCTType.Button) && (item.buttonType == ButtonType.Function) && (item.function == ButtonFunction.Clear))
                     {

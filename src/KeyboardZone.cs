@@ -200,21 +200,21 @@ namespace DiagramDesigner
         {
             double vl = item.verticalLocation;
             double hl = item.horizontalLocation;
-            double ok1 = vl + item.height;
-            double ok2 = hl + item.width;
+            double zoneBottom = vl + item.height;
+            double zoneRight = hl + item.width;
 
             HashSet<string> kbs = new HashSet<string>();
 
             foreach (LCTKeyboard kb in ((KeyboardZone)item.lctObject).keyboards)
             {
-                foreach (LCTButton lctb in kb.buttons)
+                foreach (LCTButton button in kb.buttons)
                 {
-                    double vloc = vl + lctb.verticalLocation;
-                    double hloc = hl + lctb.horizontalLocation;
-                    double vvloc = vloc + lctb.height;
-                    double hhloc = hloc + lctb.width;
+                    double buttonTop = vl + button.verticalLocation;
+                    double buttonLeft = hl + button.horizontalLocation;
+                    double buttonBottom = buttonTop + button.height;
+                    double buttonRight = buttonLeft + button.width;
 
-                    if (ok1 < vvloc || ok2 < hhloc)
+                    if (zoneBottom < buttonBottom || zoneRight < buttonRight)
                     {
                         if (!kbs.Contains(kb.name))
                             kbs.Add(kb.name);

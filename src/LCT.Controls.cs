@@ -38,16 +38,16 @@ namespace DiagramDesigner
                 double minLeft, minTop;
 
                 minLeft = minTop = double.MaxValue;
-                double designerCanvasWidth = 0;
-                double designerCanvasHeight = 0;
+                double maxRight = 0;
+                double maxBottom = 0;
 
                 // calculate the minimum Left and minimal Top
                 foreach (CanvasItem item in designerCanvas.SelectedItems)
                 {
                     if (item.lctObject.type != LCTType.Canvas)
                     {
-                        designerCanvasWidth = Math.Max(Canvas.GetLeft(item) + item.ActualWidth, designerCanvasWidth);
-                        designerCanvasHeight = Math.Max(Canvas.GetTop(item) + item.ActualHeight, designerCanvasHeight);
+                        maxRight = Math.Max(Canvas.GetLeft(item) + item.ActualWidth, maxRight);
+                        maxBottom = Math.Max(Canvas.GetTop(item) + item.ActualHeight, maxBottom);
 
                         minLeft = Math.Min(Canvas.GetLeft(item), minLeft);
                         minTop = Math.Min(Canvas.GetTop(item), minTop);
@@ -57,8 +57,8 @@ namespace DiagramDesigner
                 // Example: if the topmost item is at top 10 and the drag is -25, the drag is
                 // clamped to -10. If the lowest bottom edge is 1590 on a 1600-high canvas,
                 // downward moves stop at +10.
-                double deltaVertical = Math.Min(Math.Max(-minTop, e.VerticalChange), designerCanvas.ActualHeight - designerCanvasHeight);
-                double deltaHorizontal = Math.Min(Math.Max(-minLeft, e.HorizontalChange), designerCanvas.ActualWidth - designerCanvasWidth);
+                double deltaVertical = Math.Min(Math.Max(-minTop, e.VerticalChange), designerCanvas.ActualHeight - maxBottom);
+                double deltaHorizontal = Math.Min(Math.Max(-minLeft, e.HorizontalChange), designerCanvas.ActualWidth - maxRight);
 
                 foreach (CanvasItem item in designerCanvas.SelectedItems)
                 {
