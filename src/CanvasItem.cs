@@ -87,7 +87,7 @@ namespace DiagramDesigner
             catch (Exception e) {/*also do nothing*/ }
             Rect boundsValid = new Rect();
             // The zone only applies to items that share its parent.
-            if (validZone != null && ((FrameworkElement)validZone).Parent == ((FrameworkElement)center).Parent)
+            if (validZone != null && validZone.Parent == center.Parent)
             {
                 boundsValid.Location = new Point(validZone.horizontalLocation, validZone.verticalLocation);
                 boundsValid.Height = validZone.height;
@@ -436,8 +436,7 @@ namespace DiagramDesigner
 
         public CanvasItem()
         {
-            Style myResourceStyle = Application.Current.FindResource("CanvasItemStyle") as Style;
-            this.Style = myResourceStyle;
+            this.Style = Application.Current.FindResource("CanvasItemStyle") as Style;
             Loaded += new RoutedEventHandler(DesignerItem_Loaded);
             // Setting these runs updateAlerts, which returns early because the item has no parent
             // yet.
@@ -518,7 +517,7 @@ namespace DiagramDesigner
                 if (((KeyboardZone)lctObject).selectedKeyboard == null)
                 {
                     KeyboardZone hold = ((WorkTab)MyPropertyGrid.tabControl.SelectedItem).workspace.getKeyboardZone();
-                    if (((KeyboardZone)hold).keyboards.Count == 0) { hold.addKeyboard(); MyPropertyGrid.keyboards.SelectedItem = MyPropertyGrid.keyboards.Items.GetItemAt(0); }
+                    if (hold.keyboards.Count == 0) { hold.addKeyboard(); MyPropertyGrid.keyboards.SelectedItem = MyPropertyGrid.keyboards.Items.GetItemAt(0); }
                 }
                 Window1.openKeyboardEditor();
             }

@@ -64,7 +64,7 @@ namespace DiagramDesigner
                 else
                 {
                     tab.Header = ((string)tab.Header).TrimEnd('*');
-                    ((WorkTab)((Object)tab)).keyboardEditor.getZone().changed = false;
+                    ((WorkTab)tab).keyboardEditor.getZone().changed = false;
                 }
             }
         }
@@ -134,7 +134,7 @@ namespace DiagramDesigner
             // A canvas that is not the shown WorkTab's workspace clears its selection but leaves
             // the property grid alone. Other tab types refresh it anyway.
             TabItem selectedTab = (TabItem)MyPropertyGrid.tabControl.SelectedItem;
-            if (selectedTab is WorkTab && ((WorkTab)(object)selectedTab).workspace != this)
+            if (selectedTab is WorkTab && ((WorkTab)selectedTab).workspace != this)
                 return;
             MyPropertyGrid.setPropertGridToSelected();
         }
@@ -184,7 +184,7 @@ namespace DiagramDesigner
                 Point temp = e.GetPosition(this);
                 if (e.ChangedButton == MouseButton.Left && temp.X < wt.workspace.canvas.width && temp.Y < wt.workspace.canvas.height)
                 {
-                    ((WorkTab)MyPropertyGrid.tabControl.SelectedItem).workspace.selectCanvas();
+                    wt.workspace.selectCanvas();
                 }
             }
         }
@@ -1160,7 +1160,6 @@ namespace DiagramDesigner
         {
             savedItems.Clear();
 
-            LCTObject temp = new LCTObject();
             foreach (CanvasItem item in this.SelectedItems)
             {
                 // A message is shown for each keyboard zone in the selection. The background is
@@ -1173,8 +1172,7 @@ namespace DiagramDesigner
                 //Cannot copy background
                 else if (item.lctObject.type != LCTType.Canvas)
                 {
-                    temp = item.lctObject.Clone();
-                    savedItems.Add(temp.getCanvasItem());
+                    savedItems.Add(item.lctObject.Clone().getCanvasItem());
                 }
             }
         }

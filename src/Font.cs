@@ -110,8 +110,6 @@ namespace DiagramDesigner {
          // next call.
          if (this.hasCharacterTable) return true;
 
-         int num_char = 0;
-         
          System.IO.StreamReader file;
          try {
             file = new System.IO.StreamReader(Window1.gd_sizes_dir + "\\" + "gdfont" + this.name.ToLower() + this.size + "prop_sizes.txt");
@@ -138,7 +136,6 @@ namespace DiagramDesigner {
             // Dictionary.Add throws on a duplicate character code, which stops the load partway
             // through.
             this.character_sizes.Add(character, cs);
-            num_char++;
          }
          file.Close();
          Console.ReadLine();
@@ -180,8 +177,7 @@ namespace DiagramDesigner {
             // Only the first character's height is used, so every line is taken to be that tall;
             // an empty string throws IndexOutOfRangeException, which is not turned into
             // ArgumentException.
-            int height = get_char_size(str[0]).height;
-            return height;
+            return get_char_size(str[0]).height;
          } catch (NullReferenceException) {
             // Give up when no character sizes are loaded.
             throw new ArgumentException();
@@ -201,7 +197,6 @@ namespace DiagramDesigner {
          int char_height;
          //here we can check whether the string fits
          int num_lines = 0;
-         int[] string_lines = new int[max_lines_in_label];
          int max_num_lines;
          // The margin is taken off both sides, so width 100 with margin 5 leaves 90 pixels per
          // line.
@@ -285,7 +280,6 @@ namespace DiagramDesigner {
       int char_height;
       //here we can check whether the string fits
       int max_num_lines;
-      int[] string_lines = new int[max_lines_in_label];
       int return_width = 0;
       int y_dist = height - 2 * margin;
 

@@ -32,8 +32,7 @@ namespace DiagramDesigner {
             foreach(string freqMap in freqMaps){
                 // The first line of each file must parse as an integer, or the dialog fails to
                 // open.
-                FreqMap fmap = new FreqMap(freqMap, Path.GetFileNameWithoutExtension(freqMap), Convert.ToInt32(File.ReadLines(freqMap).First()));
-                Window1.curr_project.FreqMaps.Add(fmap);    
+                Window1.curr_project.FreqMaps.Add(new FreqMap(freqMap, Path.GetFileNameWithoutExtension(freqMap), Convert.ToInt32(File.ReadLines(freqMap).First())));
             }
             // populate the frequency maps for the combobox
             foreach (FreqMap freqMap in Window1.curr_project.FreqMaps)
@@ -91,10 +90,8 @@ namespace DiagramDesigner {
         /// Text that does not parse as a whole number leaves the slider unchanged.
         /// </summary>
         private void sliderValue_TextBox_Changed(object sender, TextChangedEventArgs e) {
-            int a = 0;
             try {
-                a = Convert.ToInt32(sliderValue_TextBox.Text);
-                freqMap_Slider.Value = a;
+                freqMap_Slider.Value = Convert.ToInt32(sliderValue_TextBox.Text);
             }
             catch (Exception) {
             }

@@ -115,7 +115,7 @@ namespace DiagramDesigner
         public void setCanvasItem(CanvasItem item)
         {
             this.canvasItem = item;
-            (item as CanvasItem).lctObject = this;
+            item.lctObject = this;
         }
 
         public double verticalLocation
@@ -152,11 +152,9 @@ namespace DiagramDesigner
             set
             {
                 var parent = VisualTreeHelper.GetParent(canvasItem);
-                // The check builds a throwaway LCTWorkSpace just to get its type, which also runs
-                // that constructor each time.
-                if (parent != null && parent.GetType().IsAssignableFrom(new LCTWorkSpace().GetType()))
+                if (parent != null && parent.GetType().IsAssignableFrom(typeof(LCTWorkSpace)))
                 {
-                    var par = ((LCTWorkSpace)VisualTreeHelper.GetParent(canvasItem));
+                    var par = (LCTWorkSpace)parent;
                     if (par.names.Contains(value))
                         return;
                     // The old name is released only after the new one is known to be free.
@@ -182,8 +180,6 @@ namespace DiagramDesigner
         /// </summary>
         protected void setBackgroundToImage()
         {
-            ImageBrush temp_image_brush = new ImageBrush();
-
             if (System.IO.Path.GetFileName(image) != emptyImageIcon)
             {
                 canvasItem.bgImage.Source = new BitmapImage(new Uri(_image, UriKind.RelativeOrAbsolute));
@@ -431,7 +427,7 @@ namespace DiagramDesigner
             target.getCanvasItem().lctObject = target;
             // Naming goes through the uniqueness check; if the name is taken, the target keeps its
             // default.
-            target.name = (String) source.name.Clone();
+            target.name = source.name;
             target.type = source.type;
             target.renderMode = source.renderMode;
             target.bgColor = source.bgColor;

@@ -48,16 +48,16 @@ namespace DiagramDesigner {
                     _buttonType = value; } }
         
         private ButtonFunction _function;
-        public ButtonFunction function { get { return _function; } set { _function = value; var c = this.canvasItem; } }
+        public ButtonFunction function { get { return _function; } set { _function = value; } }
         private char _data = '0';
-        public char data { get { return _data; } set { _data = value; var c = this.canvasItem; } }
+        public char data { get { return _data; } set { _data = value; } }
 
         public bool onlyData = false;
         private ButtonStatus _status;
         /// <summary>
         /// Setting status saves the live look into the old state before loading the new one.
         /// </summary>
-        public ButtonStatus status { get { return _status; } set { this.changeButtonStatus(value); var c = this.canvasItem; } }
+        public ButtonStatus status { get { return _status; } set { this.changeButtonStatus(value); } }
 
         private Dictionary<ButtonStatus, ButtonStatusData> states = new Dictionary<ButtonStatus, ButtonStatusData>();
 
@@ -75,7 +75,6 @@ namespace DiagramDesigner {
 
         private void initializeLCTButton()
         {
-            var canvasItemStyle = Application.Current.FindResource("CanvasItemStyle");
             this.type = LCTType.Button;
             states.Add(ButtonStatus.Released, _released);
             states.Add(ButtonStatus.Pressed, _pressed);
@@ -122,8 +121,6 @@ namespace DiagramDesigner {
             this.image = newState.image;
 
             this._status = buttonState;
-            
-            var c = this.canvasItem;
         }
 
         /// <summary>
@@ -143,8 +140,6 @@ namespace DiagramDesigner {
             this.image = newState.image;
 
             this._status = buttonState;
-
-            var c = this.canvasItem;
         }
 
         public override LCTObject Clone() {

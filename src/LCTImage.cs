@@ -7,7 +7,6 @@ namespace DiagramDesigner
     public class LCTImage : LCTObject
     {
         public LCTImage() {
-            var canvasItemStyle = Application.Current.FindResource("CanvasItemStyle");
             this.type = LCTType.Image;
 
             // Images render from their picture rather than from colours.

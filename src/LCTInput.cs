@@ -141,8 +141,6 @@ namespace DiagramDesigner
         /// </summary>
         private void initializeLCTInput()
         {
-            Style test_style = (Style)Application.Current.FindResource("CanvasItemStyle");
-
             type = LCTType.Input;
             states.Add(InputState.Normal, _normal);
             states.Add(InputState.Focused, _focused);
