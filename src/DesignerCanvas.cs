@@ -22,8 +22,6 @@ namespace DiagramDesigner
 {
     public class DesignerCanvas : Canvas
     {
-        /////////////////////////changed methods and attributes
-
         public UndoRedo undoRedo;
         private Point? dragStart = null;
         public bool _changed = false;
@@ -78,7 +76,6 @@ namespace DiagramDesigner
                 this.PropertyChanged(this, new PropertyChangedEventArgs(info));
             }
         }
-        /////////////////////////////************//////////////////////////
 
 
         #region static

@@ -138,7 +138,6 @@ namespace DiagramDesigner {
             this.character_sizes.Add(character, cs);
          }
          file.Close();
-         Console.ReadLine();
          return true;
       }
       
