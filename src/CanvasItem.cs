@@ -516,8 +516,8 @@ namespace DiagramDesigner
                 // editor opens.
                 if (((KeyboardZone)lctObject).selectedKeyboard == null)
                 {
-                    KeyboardZone hold = ((WorkTab)MyPropertyGrid.tabControl.SelectedItem).workspace.getKeyboardZone();
-                    if (hold.keyboards.Count == 0) { hold.addKeyboard(); MyPropertyGrid.keyboards.SelectedItem = MyPropertyGrid.keyboards.Items.GetItemAt(0); }
+                    KeyboardZone zone = ((WorkTab)MyPropertyGrid.tabControl.SelectedItem).workspace.getKeyboardZone();
+                    if (zone.keyboards.Count == 0) { zone.addKeyboard(); MyPropertyGrid.keyboards.SelectedItem = MyPropertyGrid.keyboards.Items.GetItemAt(0); }
                 }
                 Window1.openKeyboardEditor();
             }
