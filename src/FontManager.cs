@@ -69,11 +69,12 @@ namespace DiagramDesigner
                         {
                             // A throwaway collection isolates this one file, so Families[0] is its
                             // own family and not one loaded earlier.
-                            PrivateFontCollection temp_collection = new PrivateFontCollection();
-                            temp_collection.AddFontFile(fileDataRow.FullName);
+                            using (PrivateFontCollection temp_collection = new PrivateFontCollection())
+                            {
+                                temp_collection.AddFontFile(fileDataRow.FullName);
 
-                            FontFamily x = new FontFamily(new Uri(Directory.GetCurrentDirectory() + @"\otf_fonts\"), (fileDataRow.FullName + "#" + FontManager.getFontName(temp_collection.Families[0])));
-                            temp_collection.Dispose();
+                                FontFamily x = new FontFamily(new Uri(Window1.sys_fonts_dir + "\\"), (fileDataRow.FullName + "#" + FontManager.getFontName(temp_collection.Families[0])));
+                            }
                             // fontNamesCollection relies on private_font_collection's family order
                             // lining up with this file order.
                             this.private_font_collection.AddFontFile(fileDataRow.FullName);
