@@ -137,7 +137,6 @@ namespace DiagramDesigner {
             // through.
             this.character_sizes.Add(character, cs);
          }
-         file.Close();
          return true;
       }
       
